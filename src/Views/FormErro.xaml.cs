@@ -1,5 +1,4 @@
 using SOLLATRA.LibCore.Diagnostics;
-using SOLLATRA.LibCore.MVVM.Converters;
 using SOLLATRA.LibCore.Validate;
 using System;
 using System.Collections;

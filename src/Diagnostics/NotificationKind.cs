@@ -1,0 +1,10 @@
+namespace SOLLATRA.LibCore.Diagnostics
+{
+    public enum NotificationKind
+    {
+        Error,
+        Warning,
+        Info,
+        Success
+    }
+}

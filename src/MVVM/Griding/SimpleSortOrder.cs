@@ -1,0 +1,9 @@
+namespace SOLLATRA.LibCore.MVVM.Griding
+{
+    public enum SimpleSortOrder
+    {
+        None,
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,9 @@
+namespace SOLLATRA.LibCore.Validate
+{
+    public enum ValidationMessageType
+    {
+        Erro,
+        Aviso,
+        Info
+    }
+}
