@@ -23,14 +23,13 @@ namespace SOLLATRA.LibCore.MVVM
         protected void OnPropertyChanged([CallerMemberName] string? propertyName = null) =>
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
-        protected bool SetProperty<T>(ref T campo, T valor, [CallerMemberName] string? propertyName = null)
+        protected void SetProperty<T>(ref T campo, T valor, [CallerMemberName] string? propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(campo, valor))
-                return false;
+                return;
 
             campo = valor;
             OnPropertyChanged(propertyName);
-            return true;
         }
     }
 }
