@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using SOLLATRA.LibCore.Toolkit.Views;
 
@@ -38,7 +37,7 @@ namespace SOLLATRA.LibCore.Toolkit.Exemplo
 
         private void Cadastro_Click(object sender, RoutedEventArgs e)
         {
-            var resultado = CadastroProdutoViewModel.Abrir(new Produto { Codigo = Dados.Produtos.Max(p => p.Codigo) + 1 }, this);
+            var resultado = CadastroProdutoViewModel.Abrir(Dados.NovoProduto(), this);
             Title = $"Exemplo (cadastro: {resultado})";
         }
 

@@ -53,6 +53,9 @@ namespace SOLLATRA.LibCore.Toolkit.Exemplo
             new Produto { Codigo = 2, Nome = "Café descafeinado", Preco = 22.5m },
             new Produto { Codigo = 3, Nome = "Açúcar", Preco = 5.49m }
         };
+
+        // Um produto ainda não gravado, com o próximo código
+        public static Produto NovoProduto() => new() { Codigo = Produtos.Select(p => p.Codigo).DefaultIfEmpty().Max() + 1 };
     }
 
     /// <summary>

@@ -52,10 +52,17 @@ namespace SOLLATRA.LibCore.Toolkit.Exemplo
 
         public MasterProdutosViewModel()
         {
-            AdicionarCommand = new Comando(() =>
-                CadastroProdutoViewModel.Abrir(new Produto { Codigo = Itens.Max(p => p.Codigo) + 1 }, owner as Window));
-            EditarCommand = new Comando(() => CadastroProdutoViewModel.Abrir(Itens.Last(), owner as Window));
-            ExcluirCommand = new Comando(() => Itens.Remove(Itens.Last()));
+            AdicionarCommand = new Comando(() => CadastroProdutoViewModel.Abrir(Dados.NovoProduto(), owner as Window));
+            EditarCommand = new Comando(() =>
+            {
+                if (Itens.LastOrDefault() is Produto produto)
+                    CadastroProdutoViewModel.Abrir(produto, owner as Window);
+            });
+            ExcluirCommand = new Comando(() =>
+            {
+                if (Itens.Count > 0)
+                    Itens.RemoveAt(Itens.Count - 1);
+            });
             // Produto não avisa mudanças: Atualizar relê as linhas depois de uma edição
             AtualizarCommand = new Comando(() => CollectionViewSource.GetDefaultView(Itens).Refresh());
             ImprimirCommand = new Comando(() => FormErro.ShowInfo($"{Itens.Count} produtos enviados para impressão."));
