@@ -91,7 +91,7 @@ namespace SOLLATRA.LibCore.Toolkit.Controls
         private static void OnLabelPositionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is LabeledTextBox ltb)
-                ltb.AtualizarInformacaoExibicao();
+                ltb.RenderizarLayout();
         }
         public LabeledTextBox()
         {

@@ -1,4 +1,5 @@
 using SOLLATRA.LibCore.MVVM.Griding;
+using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Runtime.CompilerServices;
@@ -19,9 +20,9 @@ namespace SOLLATRA.LibCore.Toolkit.Helpers
 
         /// <summary>
         /// One handler per grid is kept weakly so the same delegate can be unsubscribed later
-        /// without keeping the grid alive.
+        /// without keeping the grid alive. The list holds it only through the weak event manager.
         /// </summary>
-        private static readonly ConditionalWeakTable<GridControl, NotifyCollectionChangedEventHandler> Handlers = new();
+        private static readonly ConditionalWeakTable<GridControl, EventHandler<NotifyCollectionChangedEventArgs>> Handlers = new();
 
         public static void SetBindableColumnDescriptors(DependencyObject element, IEnumerable value) =>
             element.SetValue(BindableColumnDescriptorsProperty, value);
@@ -41,12 +42,12 @@ namespace SOLLATRA.LibCore.Toolkit.Helpers
             // The handler is detached from the old list before rebuilding, so a replaced list no
             // longer drives this grid.
             if (e.OldValue is INotifyCollectionChanged oldObs)
-                oldObs.CollectionChanged -= handler;
+                CollectionChangedEventManager.RemoveHandler(oldObs, handler);
 
             Apply(grid, e.NewValue as IEnumerable);
 
             if (e.NewValue is INotifyCollectionChanged newObs)
-                newObs.CollectionChanged += handler;
+                CollectionChangedEventManager.AddHandler(newObs, handler);
         }
 
         private static void Apply(GridControl grid, IEnumerable? descriptors)

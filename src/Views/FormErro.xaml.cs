@@ -140,9 +140,10 @@ namespace SOLLATRA.LibCore.Toolkit.Views
                 {
                     await Task.Delay(autoCloseAfter.Value);
                     // Setting DialogResult is what closes a modal window, and WPF allows it only
-                    // while the window is shown as a dialog, so the timer starts in Loaded. The
-                    // await resumes on the dispatcher, so this assignment runs on the UI thread.
-                    dlg.DialogResult = true; // fecha automaticamente
+                    // while the window is shown as a dialog, so the timer starts in Loaded and
+                    // does nothing when the user has already closed it. The await resumes on the
+                    // dispatcher, so this assignment runs on the UI thread.
+                    if (dlg.IsVisible) dlg.DialogResult = true; // fecha automaticamente
                 };
             }
 
@@ -196,7 +197,7 @@ namespace SOLLATRA.LibCore.Toolkit.Views
         {
             var vr = validation ?? new ValidationResult();
             if (!string.IsNullOrWhiteSpace(message))
-                vr.AddMensagem(message, informacao: ValidationMessageType.Aviso);
+                vr.AddMensagem(message, informacao: ValidationMessageType.Info);
 
             OnUi(() => ShowCore(null, vr, title, NotificationKind.Info, correlationId, errorCode, context, owner, null));
         }
