@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SeuApp.Views;
+using SOLLATRA.LibCore.Toolkit.Views;
 using SOLLATRA.LibCore.Diagnostics;
 using SOLLATRA.LibCore.Validate;
 

@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SeuApp.Views
+namespace SOLLATRA.LibCore.Toolkit.Views
 {
     /// <summary>
     /// Conteúdo do FormErro, calculado por From a partir da exceção, da validação e do contexto.

@@ -13,7 +13,7 @@ namespace SOLLATRA.LibCore.Toolkit.Views
 {
     public partial class FormErro : Window
     {
-        public FormErro(SeuApp.Views.ErrorDialogViewModel vm)
+        public FormErro(ErrorDialogViewModel vm)
         {
             InitializeComponent();
             DataContext = vm;
@@ -26,7 +26,7 @@ namespace SOLLATRA.LibCore.Toolkit.Views
 
         private void Copy_Click(object sender, RoutedEventArgs e)
         {
-            var vm = DataContext as SeuApp.Views.ErrorDialogViewModel;
+            var vm = DataContext as ErrorDialogViewModel;
             // If the DataContext is not an ErrorDialogViewModel, nothing is copied and the
             // clipboard is left unchanged.
             if (vm == null) return;
@@ -98,7 +98,7 @@ namespace SOLLATRA.LibCore.Toolkit.Views
             TimeSpan? autoCloseAfter)
         {
             // An explicit correlationId takes precedence over Correlation.Current.
-            var vm = SeuApp.Views.ErrorDialogViewModel.From(
+            var vm = ErrorDialogViewModel.From(
                 ex,
                 validation,
                 title,
